@@ -29,7 +29,7 @@ namespace Microsoft.UltraCam.Core.Managed
                     bool contained = false;
                     foreach (var range in ranges)
                     {
-                        if (item == range[0] + 1 && range[1] == 0 || item == range[1] + 1 && range[0] != 0 && range[0] != 0)
+                        if (item == range[0] + 1 && range[1] == 0 || item == range[1] + 1 && range[1] != 0)
                         {
                             range[1] = item;
                             contained = true;

@@ -76,7 +76,7 @@ namespace Microsoft.UltraCam.Core.Managed
         /// <param name="tag">The single XmlElement you are looking for.</param>
         /// <param name="descendantSearch">Use <c>true</c> to indicate descendant search in all child nodes.</param>
         /// <returns>The requested XmlNode or else <c>null</c> .</returns>
-        public static XmlNode SelectSingleNode(XmlNode containingNode, string tag, bool descendantSearch)
+        public static XmlNode SelectSingleNode(XmlNode containingNode, string tag, bool descendantSearch = false)
         {
             if (descendantSearch)
             {
@@ -177,7 +177,7 @@ namespace Microsoft.UltraCam.Core.Managed
         /// <param name="tag">The XmlElement(s) you are looking for.</param>
         /// <param name="descendantSearch">Use <c>true</c> to indicate descendant search in all child nodes.</param>
         /// <returns>The requested XmlNodeList or else <c>null</c> .</returns>
-        public static XmlNodeList SelectNodes(XmlNode node, string tag, bool descendantSearch)
+        public static XmlNodeList SelectNodes(XmlNode node, string tag, bool descendantSearch = false)
         {
             if (descendantSearch)
             {

@@ -18,7 +18,7 @@ namespace Microsoft.UltraCam.Core.Managed.BinaryIO
         {
             // The stream grows as needed, with no fixed capacity.
             m_Stream = new MemoryStream();
-            m_MemoryWriter = new BinaryWriter(m_Stream);
+            m_MemoryWriter = new System.IO.BinaryWriter(m_Stream);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace Microsoft.UltraCam.Core.Managed.BinaryIO
 
         #region Private Methods
 
-        private BinaryWriter m_MemoryWriter;
+        private System.IO.BinaryWriter m_MemoryWriter;
         private MemoryStream m_Stream;
         private bool m_Disposed;
 

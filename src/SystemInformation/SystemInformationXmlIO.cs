@@ -1,4 +1,3 @@
-using Microsoft.UltraCam.Core.Managed.Xml;
 using System.Collections.Generic;
 using System.Xml;
 

@@ -1,0 +1,9 @@
+namespace Microsoft.UltraCam.Core.Managed.BinaryIO
+{
+    /// <summary>
+    /// A block holding one entry: its content is the whole block payload.
+    /// </summary>
+    public interface IBlockSingle : IBlockBase, IEntry
+    {
+    }
+}
