@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Threading;
+using Microsoft.UltraCam.Core.Managed;
+using Xunit;
+
+namespace ManagedCore.Tests
+{
+    /// <summary>
+    /// A caller's configuration section.
+    /// </summary>
+    public class CameraSection : ConfigFileManager
+    {
+        public string Name { get; set; } = "default";
+        public int Width { get; set; } = 640;
+
+        public override bool VerifyConfigFileData()
+        {
+            return Width > 0;
+        }
+    }
+
+    public class ConfigFileManagerTests
+    {
+        private static CameraSection Section(string path, int fileVersion = 3)
+        {
+            var section = new CameraSection();
+            section.SetConfigFileName(path);
+            if (!File.Exists(path))
+            {
+                Assert.True(section.CreateConfigFileDocument(fileVersion, "tests"));
+            }
+            return section;
+        }
+
+        [Fact]
+        public void NewSectionWritesDefaultsAndSavedSectionReadsBack()
+        {
+            string path = Path.Combine(TestFolder.Create(), "app.config");
+            using (var section = Section(path))
+            {
+                Assert.True(section.InitConfigSection(false, 2));
+                Assert.Contains("<Width>640</Width>", File.ReadAllText(path));
+                section.Name = "saved";
+                section.Width = 800;
+                section.SaveConfiguration();
+            }
+            using (var section = Section(path))
+            {
+                Assert.True(section.InitConfigSection(false, 2));
+                Assert.Equal("saved", section.Name);
+                Assert.Equal(800, section.Width);
+            }
+        }
+
+        [Fact]
+        public void FileOlderThanSupportedThrows()
+        {
+            string path = Path.Combine(TestFolder.Create(), "old.config");
+            using (var section = Section(path, 1))
+            {
+                Assert.Throws<ConfigFileMngrException>(() => section.InitConfigSection(false, 2));
+            }
+        }
+
+        [Fact]
+        public void EditOnDiskReachesSection()
+        {
+            string path = Path.Combine(TestFolder.Create(), "watched.config");
+            using (var section = Section(path))
+            {
+                section.InitConfigSection(true, 2);
+                Thread.Sleep(500);
+                File.WriteAllText(path, File.ReadAllText(path).Replace("<Width>640</Width>", "<Width>1024</Width>"));
+                for (int i = 0; i < 100 && section.Width != 1024; i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.Equal(1024, section.Width);
+            }
+        }
+    }
+}
