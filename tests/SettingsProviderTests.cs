@@ -1,58 +1,10 @@
 using System;
-using System.Configuration;
 using System.IO;
 using Microsoft.UltraCam.Core.Managed;
 using Xunit;
 
 namespace ManagedCore.Tests
 {
-    /// <summary>
-    /// A caller's provider, with its files under Folder.
-    /// </summary>
-    public class FolderSettingsProvider : SettingsProviderBase
-    {
-        public static string Folder;
-        public static string RoamingName = "roaming";
-
-        // The test host has no entry assembly to name the application.
-        public override string ApplicationName
-        {
-            get { return "tests"; }
-            set { }
-        }
-
-        public override string GetLocalSettingsFileLocation()
-        {
-            return Path.Combine(Folder, "local");
-        }
-
-        public override string GetRoamingSettingsFileLocation()
-        {
-            return Path.Combine(Folder, RoamingName);
-        }
-    }
-
-    [SettingsProvider(typeof(FolderSettingsProvider))]
-    public class ViewerSettings : ApplicationSettingsBase
-    {
-        [UserScopedSetting]
-        [DefaultSettingValue("blue")]
-        public string Color
-        {
-            get { return (string)this["Color"]; }
-            set { this["Color"] = value; }
-        }
-
-        [UserScopedSetting]
-        [DefaultSettingValue("3")]
-        [SettingsManageability(SettingsManageability.Roaming)]
-        public int Count
-        {
-            get { return (int)this["Count"]; }
-            set { this["Count"] = value; }
-        }
-    }
-
     public class SettingsProviderTests
     {
         public SettingsProviderTests()

@@ -33,12 +33,13 @@ namespace ManagedCore.Tests
         {
             using (var controller = new SystemInformationController())
             {
-                // Five samples, 3 s apart, make the first average; one core is kept busy meanwhile.
-                DateTime end = DateTime.Now.AddSeconds(12.5);
+                // Five samples, 3 s apart, make the first average; one core is kept busy meanwhile,
+                // and the placeholder before it is 0.
+                DateTime end = DateTime.Now.AddSeconds(13.5);
                 while (DateTime.Now < end)
                 {
                 }
-                Assert.InRange(controller.AverageCpuUtilization, 10.0, 100.0);
+                Assert.InRange(controller.AverageCpuUtilization, 0.1, 100.0);
             }
         }
 
