@@ -66,9 +66,6 @@ namespace ManagedCore.Tests
             public void Register(IEventObserver<EventArgs> observer)
             {
                 Registered.Add(observer);
-                OnAdded += observer.HandleAddedEvent;
-                OnRemoved += observer.HandleRemovedEvent;
-                OnChanged += observer.HandleChangedEvent;
             }
 
             public void Unregister(IEventObserver<EventArgs> observer)

@@ -58,12 +58,12 @@ namespace System.Management
             }
 
             var processors = new List<ManagementObject>();
-            foreach (var package in ReadPackages())
+            foreach (int cores in ReadCoresPerPackage())
             {
                 var processor = new ManagementObject();
                 processor["Name"] = ReadKeyValue(lscpu, ':', "Model name");
                 processor["MaxClockSpeed"] = maxClockSpeed;
-                processor["NumberOfCores"] = (uint)package.Distinct().Count();
+                processor["NumberOfCores"] = (uint)cores;
                 processors.Add(processor);
             }
             return processors;
@@ -88,7 +88,7 @@ namespace System.Management
             }
 
             var computer = new ManagementObject();
-            computer["NumberOfProcessors"] = (uint)ReadPackages().Count;
+            computer["NumberOfProcessors"] = (uint)ReadCoresPerPackage().Count;
             computer["Model"] = model;
             computer["Manufacturer"] = manufacturer;
             computer["SystemType"] = ReadFile("/proc/sys/kernel/arch").Trim();
@@ -100,11 +100,7 @@ namespace System.Management
         private static List<ManagementObject> ReadVideoControllers()
         {
             var controllers = new List<ManagementObject>();
-            if (!Directory.Exists("/sys/class/drm"))
-            {
-                return controllers;
-            }
-            foreach (var card in Directory.GetDirectories("/sys/class/drm").Where(d => Regex.IsMatch(Path.GetFileName(d), @"^card\d+$")))
+            foreach (var card in NumberedFolders("/sys/class/drm", "card"))
             {
                 string device = Path.Combine(card, "device");
                 ulong vram;
@@ -120,21 +116,27 @@ namespace System.Management
         }
 
         /// <summary>
-        /// The core ids of each processor package, by package id.
+        /// The number of cores of each processor package.
         /// </summary>
-        private static List<List<string>> ReadPackages()
+        private static List<int> ReadCoresPerPackage()
         {
-            var packages = new SortedDictionary<string, List<string>>();
-            foreach (var cpu in Directory.GetDirectories("/sys/devices/system/cpu").Where(d => Regex.IsMatch(Path.GetFileName(d), @"^cpu\d+$")))
+            return NumberedFolders("/sys/devices/system/cpu", "cpu")
+                .GroupBy(cpu => ReadFile(Path.Combine(cpu, "topology/physical_package_id")).Trim())
+                .Select(package => package.Select(cpu => ReadFile(Path.Combine(cpu, "topology/core_id")).Trim()).Distinct().Count())
+                .ToList();
+        }
+
+        /// <summary>
+        /// The folders named prefix and a number, such as cpu0 or card1; none when the folder is
+        /// missing.
+        /// </summary>
+        private static IEnumerable<string> NumberedFolders(string folder, string prefix)
+        {
+            if (!Directory.Exists(folder))
             {
-                string package = ReadFile(Path.Combine(cpu, "topology/physical_package_id")).Trim();
-                if (!packages.ContainsKey(package))
-                {
-                    packages[package] = new List<string>();
-                }
-                packages[package].Add(ReadFile(Path.Combine(cpu, "topology/core_id")).Trim());
+                return Enumerable.Empty<string>();
             }
-            return packages.Values.ToList();
+            return Directory.GetDirectories(folder).Where(d => Regex.IsMatch(Path.GetFileName(d), "^" + prefix + @"\d+$"));
         }
 
         private static string ReadKeyValue(string text, char separator, string key)
