@@ -52,7 +52,7 @@ namespace Microsoft.UltraCam.Core.Managed
             }
             catch (Exception ex)
             {
-                Tracer.Error(ex.Message, "Unexpected exception during string encryption.");
+                Tracer.Error(ex, "Unexpected exception during string encryption.");
             }
             return messageToEncrypt;
         }

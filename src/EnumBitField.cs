@@ -180,14 +180,16 @@ namespace Microsoft.UltraCam.Core.Managed
          }
 
       /// <summary>
-      /// Sequential mode needs one bit per enum value; derived flag classes override this to a
-      /// fixed width.
+      /// Sequential mode needs one bit per enum value, position mode one bit up to the highest
+      /// enum value; derived flag classes override this to a fixed width.
       /// </summary>
       protected virtual int NrOfBits
          {
          get
             {
                Array values = Enum.GetValues(typeof(EnumType));
+               if (m_EnumTypeDefinesBitPosition)
+                  return values.Cast<int>().DefaultIfEmpty(-1).Max() + 1;
                return values.Length;
             }
          }

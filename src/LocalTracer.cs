@@ -493,6 +493,9 @@ namespace Microsoft.UltraCam.Core.Managed
         if (!m_Initialized)
           return;
 
+        if (TraceLevel < TraceLevel.Info)
+          return;
+
         TraceMessage traceMessage = TraceMessageCreator.CreateTraceMessage(stackFrameIndex,
                                                                           TraceMessageCreator.CreateTraceMessageItem(TraceLevel.Info,
                                                                                                                           sender,

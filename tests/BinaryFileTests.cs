@@ -134,12 +134,14 @@ namespace ManagedCore.Tests
         }
 
         [Fact]
-        public void MissingBlockKeepsTheCurrentBlock()
+        public void MissingOrCurrentBlockKeepsTheCurrentBlock()
         {
             using (var reader = Open(WriteSample()))
             {
                 Assert.True(reader.GoToBlock("LIST"));
                 Assert.False(reader.GoToBlock("NONE"));
+                Assert.Equal(2, reader.ReadBlock("LIST", MultiBlockType.List).Entries.Count);
+                Assert.True(reader.GoToBlock("LIST"));
                 Assert.Equal(2, reader.ReadBlock("LIST", MultiBlockType.List).Entries.Count);
             }
         }

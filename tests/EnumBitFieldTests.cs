@@ -13,6 +13,8 @@ namespace ManagedCore.Tests
 
         public enum WidePin { Low = 0, Top = 63 }
 
+        public enum Flag { A = 1, B = 2, C = 4, D = 8 }
+
         public enum Many
         {
             V0, V1, V2, V3, V4, V5, V6, V7, V8, V9, V10, V11, V12, V13, V14, V15, V16,
@@ -51,6 +53,15 @@ namespace ManagedCore.Tests
             var wide = new EnumFlagBitField64<WidePin>();
             wide[WidePin.Top] = true;
             Assert.Equal(1ul << 63, wide.Value);
+            Assert.Equal(1ul << 63, EnumBitField64<WidePin>.GetDifferences(wide, new EnumFlagBitField64<WidePin>()).Value);
+
+            var first = new EnumFlagBitField32<Flag>();
+            first[Flag.A] = true;
+            var second = new EnumFlagBitField32<Flag>();
+            second[Flag.D] = true;
+            Assert.Equal(258u, new EnumBitField32<Flag>(first | second).Value);
+            Assert.False((first & second).AnyBitSet());
+            Assert.Equal(258u, EnumBitField32<Flag>.GetDifferences(first, second).Value);
         }
 
         [Fact]

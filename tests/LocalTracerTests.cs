@@ -38,6 +38,19 @@ namespace ManagedCore.Tests
         }
 
         [Fact]
+        public void LeavesOutMessagesUnderTheLevel()
+        {
+            var writer = new StringWriter();
+            var tracer = new LocalTracer();
+            tracer.Init(new TextWriterTraceListener(writer), TraceLevel.Warning, typeof(LocalTracerTests).Assembly, null, false);
+            tracer.Info("info line");
+            tracer.Warning("warning line");
+            string[] lines = Lines(writer);
+            Assert.DoesNotContain(lines, l => l.Contains("info line"));
+            Assert.Contains(";WRN;", lines.Last());
+        }
+
+        [Fact]
         public void ForwardsToTheTracer()
         {
             string folder = TestFolder.Create();

@@ -14,8 +14,8 @@ namespace ManagedCore.Tests
         {
             string shareFile = Path.Combine(TestFolder.Create(), "smb.conf");
             File.WriteAllText(shareFile,
-                "[global]\n   workgroup = TESTS\n[data]\n   comment = Measured data\n   path = /srv/data\n" +
-                "[plotter]\n   comment = Big plotter\n   printable = yes\n");
+                "[data]\n   comment = Measured data\n   path = /srv/data\n[global]\n   comment = G\n   printable = yes\n" +
+                "[plotter]\n   comment = Größe A0\n   printable = yes\n");
             Environment.SetEnvironmentVariable("NETSHARE_CONFIG", shareFile);
             try
             {
@@ -27,7 +27,7 @@ namespace ManagedCore.Tests
                 Assert.Equal("Measured data", shares[0].ShareRemark);
                 Assert.Equal("plotter", shares[1].ShareName);
                 Assert.Equal(NetworkTools.NetShareType.Printer, shares[1].ShareType);
-                Assert.Equal("Big plotter", shares[1].ShareRemark);
+                Assert.Equal("Größe A0", shares[1].ShareRemark);
 
                 Assert.Equal(NetworkTools.NetError.ERROR_BAD_NETPATH, NetworkTools.GetShares("other-host", out shares));
                 Assert.Empty(shares);

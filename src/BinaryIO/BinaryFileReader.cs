@@ -158,6 +158,7 @@ namespace Microsoft.UltraCam.Core.Managed.BinaryIO
 			// Check if already at the right position.
 			if (String.Compare(CurrentBlock.Identifier, blockIdentifier) == 0)
 			{
+				BaseReader.BaseStream.Position = CurrentBlock.StartPosition;
 				return true;
 			}
 

@@ -11,6 +11,7 @@
  */
 #include <ctype.h>
 #include <errno.h>
+#include <iconv.h>
 #include <pwd.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -156,7 +157,7 @@ static int is_this_host(const uint16_t *serverName)
 static int read_shares(share *shares, int capacity)
 {
     char line[1024];
-    int count = 0;
+    int count = 0, inShare = 0;
     const char *path = getenv("NETSHARE_CONFIG");
     FILE *file = fopen(path != NULL ? path : "/etc/samba/smb.conf", "r");
     if (file == NULL)
@@ -168,6 +169,7 @@ static int read_shares(share *shares, int capacity)
         {
             char *end = strchr(text, ']');
             share *current = &shares[count];
+            inShare = 0;
             if (end == NULL || count == capacity)
                 continue;
             *end = '\0';
@@ -181,8 +183,9 @@ static int read_shares(share *shares, int capacity)
             if (text[strlen(text) - 1] == '$')
                 current->type |= STYPE_SPECIAL;
             count++;
+            inShare = 1;
         }
-        else if (count > 0 && (equals = strchr(text, '=')) != NULL && *text != ';' && *text != '#')
+        else if (inShare && (equals = strchr(text, '=')) != NULL && *text != ';' && *text != '#')
         {
             char *value = trim(equals + 1);
             *equals = '\0';
@@ -198,10 +201,15 @@ static int read_shares(share *shares, int capacity)
     return count;
 }
 
+/* Decodes the file's UTF-8 into the UTF-16 that CharSet.Unicode marshals. */
 static uint16_t *copy_utf16(uint16_t *target, const char *text)
 {
-    while (*text != '\0')
-        *target++ = (unsigned char)*text++;
+    char *input = (char *)text, *output = (char *)target;
+    size_t inputLeft = strlen(text), outputLeft = (inputLeft + 1) * sizeof(uint16_t);
+    iconv_t converter = iconv_open("UTF-16LE", "UTF-8");
+    iconv(converter, &input, &inputLeft, &output, &outputLeft);
+    iconv_close(converter);
+    target = (uint16_t *)output;
     *target++ = 0;
     return target;
 }
