@@ -23,6 +23,7 @@ namespace Microsoft.UltraCam.Core.Managed
         /// <summary>
         /// Encrtypes string
         /// </summary>
+        /// <returns>Base64 string, or null if the encryption failed</returns>
         public static string EncryptString(string messageToEncrypt, string codingKey)
         {
             try
@@ -54,13 +55,14 @@ namespace Microsoft.UltraCam.Core.Managed
             {
                 Tracer.Error(ex, "Unexpected exception during string encryption.");
             }
-            return messageToEncrypt;
+            return null;
         }
 
         /// <summary>
         /// Decryptes Base64 string
         /// </summary>
         /// <param name="codingKey">specifies encryption key</param>
+        /// <returns>Decrypted string, or null if the decryption failed</returns>
         public static string DecryptString(string encryptedMessage, string codingKey)
         {
             try
@@ -92,7 +94,7 @@ namespace Microsoft.UltraCam.Core.Managed
             {
                 Tracer.Error(ex, "Unexpected exception during string decryption.");
             }
-            return encryptedMessage;
+            return null;
         }
     }
 }

@@ -73,7 +73,8 @@ namespace Microsoft.UltraCam.Core.Managed
             {
                 get
                 {
-                    if (Enum.IsDefined(typeof(NetShareType), m_ShareType))
+                    // The special bit is a flag on top of the base type, such as Special | IPC.
+                    if (Enum.IsDefined(typeof(NetShareType), m_ShareType & ~(uint)NetShareType.Special))
                     {
                         return (NetShareType)Enum.ToObject(typeof(NetShareType), m_ShareType);
                     }

@@ -160,7 +160,7 @@ namespace Microsoft.UltraCam.Core.Managed
                     // address.
                     m_ServiceHost.Close();
                 }
-                if (m_IsFirstInstance)
+                if (m_Mutex != null)
                 {
                     m_Mutex.Close();
                 }

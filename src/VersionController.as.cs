@@ -55,8 +55,8 @@ namespace Microsoft.UltraCam.Core.Managed
         /// </summary>
         public ComponentVersion[] ReferenceComponents 
         {
-            // Assigning null makes the parameterless CheckCompatibility return false, and makes
-            // Versions throw when it reads Length.
+            // Assigning null makes the parameterless CheckCompatibility return false, and Versions
+            // return the loaded list.
             set { m_ReferenceComponentsList = value; }
         }
 
@@ -71,7 +71,7 @@ namespace Microsoft.UltraCam.Core.Managed
                     // A non-empty reference list switches the result to one entry per reference
                     // component, with the compatibility set. Without it, the raw loaded list is
                     // returned.
-                    if (m_ReferenceComponentsList.Length != 0) return GetCheckedLoadedComponents();
+                    if (m_ReferenceComponentsList != null && m_ReferenceComponentsList.Length != 0) return GetCheckedLoadedComponents();
                     else return LoadedComponents;
 
             }//get
@@ -197,9 +197,7 @@ namespace Microsoft.UltraCam.Core.Managed
             }
             catch (Exception ex)
             {
-                // Only the inner exception of ex is passed on, not ex itself, so the original
-                // stack may be lost.
-                throw new VersionControllerException("Could not LoadCurrentComponents VersionController. Details: " + ex.Message, ex.InnerException);
+                throw new VersionControllerException("Could not LoadCurrentComponents VersionController. Details: " + ex.Message, ex);
             }
         }
 
@@ -225,7 +223,7 @@ namespace Microsoft.UltraCam.Core.Managed
             }
             catch (Exception ex)
             {
-                throw new VersionControllerException("Could not LoadCurrentComponents VersionController. Details: " + ex.Message, ex.InnerException);
+                throw new VersionControllerException("Could not LoadCurrentComponents VersionController. Details: " + ex.Message, ex);
             }
         }
 
@@ -252,9 +250,9 @@ namespace Microsoft.UltraCam.Core.Managed
                     if (m_LoadedComponentsList.ContainsKey(component.Name))
                     {
                         tmpComponent = m_LoadedComponentsList[component.Name];
-                        // This always uses NewerOrEqual, not VersionCompareCriteria. The loaded
-                        // entry is changed in place, so the flag also shows in LoadedComponents.
-                        tmpComponent.IsCompatible = CheckCompatibility(tmpComponent, component, CompareCriteria.NewerOrEqual);
+                        // The loaded entry is changed in place, so the flag also shows in
+                        // LoadedComponents.
+                        tmpComponent.IsCompatible = CheckCompatibility(tmpComponent, component, m_CompareCriteria);
                     }
                     else
                     {

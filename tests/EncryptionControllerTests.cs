@@ -20,9 +20,10 @@ namespace ManagedCore.Tests
             {
                 Tracer.Close();
             }
-            if (encrypted == "secret")
+            Assert.NotEqual("secret", encrypted);
+            if (encrypted == null)
             {
-                // Mono has no CryptDeriveKey: the input comes back and the log tells why.
+                // Mono has no CryptDeriveKey: null comes back and the log tells why.
                 string[] lines = File.ReadAllLines(Tracer.LogFilePath);
                 Assert.Contains(lines, l => l.EndsWith(";ERR;ManagedCore.dll;EncryptString;;\"Unexpected exception during string encryption.\""));
                 Assert.Contains(lines, l => l.StartsWith(";ERR;;;;\"Exception: "));
@@ -31,6 +32,7 @@ namespace ManagedCore.Tests
             {
                 Assert.Equal("secret", EncryptionController.DecryptString(encrypted, "key"));
             }
+            Assert.Null(EncryptionController.DecryptString("not base64!", "key"));
         }
     }
 }

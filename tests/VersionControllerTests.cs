@@ -32,6 +32,10 @@ namespace ManagedCore.Tests
             Assert.True(versions[0].IsCompatible);
             Assert.Equal("0.0.0.0", versions[1].Version);
             Assert.False(versions[1].IsCompatible);
+
+            // The flags follow the criterion that is set.
+            controller.VersionCompareCriteria = VersionController.CompareCriteria.Equal;
+            Assert.False(controller.Versions[0].IsCompatible);
         }
 
         [Fact]
