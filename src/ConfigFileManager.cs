@@ -55,6 +55,7 @@ namespace Microsoft.UltraCam.Core.Managed
             {
             // Delete watcher object if it exists
             if (m_Watcher != null) m_Watcher.Dispose();
+            if (m_Mutex != null) m_Mutex.Close();
             m_Disposed = true;
 
             // Take yourself off the FinalizeQueue to prevent finalization code for this object from executing a second time.
@@ -217,8 +218,16 @@ namespace Microsoft.UltraCam.Core.Managed
       /// </summary>
       private void FileChangedEventHandler(object source, FileSystemEventArgs arg)
          {
-         // Runs on a watcher thread; errors thrown here are not returned to any caller.
-         ImportFromFile();
+         // Runs on a watcher thread, so an error here has no caller: it is logged and the members
+         // keep their values until the next change.
+         try
+            {
+            ImportFromFile();
+            }
+         catch (ConfigFileMngrException e)
+            {
+            Tracer.Error(e, "ConfigFileManager: could not reload the configuration file.");
+            }
          }
       #endregion
 
@@ -479,12 +488,14 @@ namespace Microsoft.UltraCam.Core.Managed
                // Temporarily stop watching the config file because we will write to it here
                if (m_Watcher != null) m_Watcher.EnableRaisingEvents = false;
                configFileDocument.Save(ConfigurationFileName);
-
-               if (m_Watcher != null) m_Watcher.EnableRaisingEvents = true;
                }
             catch (Exception e)
                {
                throw new ConfigFileMngrException("Error during WriteToConfigFile. Details: " + e.Message);
+               }
+            finally
+               {
+               if (m_Watcher != null) m_Watcher.EnableRaisingEvents = true;
                }
             }
          }
@@ -500,7 +511,7 @@ namespace Microsoft.UltraCam.Core.Managed
                m_Watcher = new FileSystemWatcher();
 
                // Monitor the configuration file
-               m_Watcher.Path = Path.GetDirectoryName(ConfigurationFileName);
+               m_Watcher.Path = Path.GetDirectoryName(Path.GetFullPath(ConfigurationFileName));
                // Only last-write changes of the one file are reported.
                m_Watcher.NotifyFilter = NotifyFilters.LastWrite;
                m_Watcher.Filter = Path.GetFileName(ConfigurationFileName);

@@ -136,6 +136,11 @@ namespace Microsoft.UltraCam.Core.Managed
             }
             catch (Exception)
             {
+                // An existing file that cannot be read now is kept; the next access loads it again.
+                if (File.Exists(filepath))
+                {
+                    throw;
+                }
                 doc = CreateXmlDocument(filepath);
             }
             return doc;
@@ -176,9 +181,9 @@ namespace Microsoft.UltraCam.Core.Managed
                 //append root node
                 doc.AppendChild(root);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                throw new ConfigurationErrorsException("Cannot create settings document for <" + filepath + ">.", ex);
             }
             return doc;
         }
@@ -218,17 +223,17 @@ namespace Microsoft.UltraCam.Core.Managed
             {
                 LocalSettingsXmlDocument.Save(m_LocalSettingFile);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                throw new ConfigurationErrorsException("Cannot save settings file <" + m_LocalSettingFile + ">.", ex);
             }
             try
             {
                 RoamingSettingsXmlDocument.Save(m_RoamingSettingFile);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                throw new ConfigurationErrorsException("Cannot save settings file <" + m_RoamingSettingFile + ">.", ex);
             }
 
         }
@@ -305,7 +310,7 @@ namespace Microsoft.UltraCam.Core.Managed
 
             if (settingNode != null)
             {
-                settingNode.InnerText = propertyValue.SerializedValue.ToString();
+                settingNode.InnerText = Convert.ToString(propertyValue.SerializedValue);
             }
             else
             {
@@ -313,14 +318,14 @@ namespace Microsoft.UltraCam.Core.Managed
                 if (IsRoamingSetting(propertyValue.Property))
                 {
                     settingNode = RoamingSettingsXmlDocument.CreateElement(propertyValue.Name);
-                    settingNode.InnerText = propertyValue.SerializedValue.ToString();
+                    settingNode.InnerText = Convert.ToString(propertyValue.SerializedValue);
 
                     RoamingSettingsXmlDocument.SelectSingleNode(FILEROOT).AppendChild(settingNode);
                 }
                 else  // Local Settings
                 {
                     settingNode = LocalSettingsXmlDocument.CreateElement(propertyValue.Name);
-                    settingNode.InnerText = propertyValue.SerializedValue.ToString();
+                    settingNode.InnerText = Convert.ToString(propertyValue.SerializedValue);
 
                     LocalSettingsXmlDocument.SelectSingleNode(FILEROOT).AppendChild(settingNode); 
                 }

@@ -124,7 +124,7 @@ namespace Microsoft.UltraCam.Core.Managed
             string line = stringReader.ReadLine();
             while (line != null)
             {
-                string[] chunks = line.Split((DELIMETER).ToCharArray());
+                string[] chunks = line.Split((DELIMETER).ToCharArray(), 2);
 
                 try
                 {

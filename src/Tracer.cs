@@ -163,7 +163,10 @@ namespace Microsoft.UltraCam.Core.Managed
                     m_FileName = logFileName;
                     m_Assembly = assembly;
 
-                    m_MsgPrefix = AssemblyInfoReader.GetAssemblyProduct(m_Assembly); // Inform listener about message source
+                    if (m_Assembly != null)
+                    {
+                        m_MsgPrefix = AssemblyInfoReader.GetAssemblyProduct(m_Assembly); // Inform listener about message source
+                    }
                     // The switch default is replaced immediately by the level passed in.
                     m_TraceLevel = new TraceSwitch("UMTraceSwitch", null, "Info");
 
@@ -662,7 +665,7 @@ namespace Microsoft.UltraCam.Core.Managed
 
             // Message
             message = message.Replace("\"", "'");
-            message += ";\"" + messageItem.Message + "\"";
+            message += ";\"" + (messageItem.Message ?? "").Replace("\"", "'") + "\"";
 
             return message;
         }
@@ -950,8 +953,8 @@ namespace Microsoft.UltraCam.Core.Managed
             TraceMessageItem traceMessageItem = TraceMessageCreator.CreateTraceMessageItem(
                                                     TraceLevel.Info, null,
                                                     "---------- Start trace for: {0}, version: {1} ----------",
-                                                    AssemblyInfoReader.GetAssemblyTitle(m_Assembly),
-                                                    AssemblyInfoReader.GetAssemblyFileVersion(m_Assembly));
+                                                    m_Assembly == null ? "" : AssemblyInfoReader.GetAssemblyTitle(m_Assembly),
+                                                    m_Assembly == null ? "" : AssemblyInfoReader.GetAssemblyFileVersion(m_Assembly));
 
             // -1 skips the stack lookup, so the header line has empty module and method fields.
             TraceMessage traceMessage = TraceMessageCreator.CreateTraceMessage(-1, traceMessageItem);
@@ -960,9 +963,9 @@ namespace Microsoft.UltraCam.Core.Managed
             traceMessageItem = TraceMessageCreator.CreateTraceMessageItem(
                                     TraceLevel.Info, null,
                                     "Location: {0}, PID: {1}, AssemblyArchitecture: {2}",
-                                    m_Assembly.Location,
+                                    m_Assembly == null ? "" : m_Assembly.Location,
                                     Process.GetCurrentProcess().Id.ToString(),
-                                    m_Assembly.GetName().ProcessorArchitecture.ToString());
+                                    m_Assembly == null ? "" : m_Assembly.GetName().ProcessorArchitecture.ToString());
             traceMessage.AddDetailMessage(traceMessageItem);
 
             traceMessageItem = TraceMessageCreator.CreateTraceMessageItem(

@@ -51,17 +51,28 @@ namespace ManagedCore.Tests
         [Fact]
         public void EditOnDiskReachesSection()
         {
-            string path = Path.Combine(TestFolder.Create(), "watched.config");
-            using (var section = Section(path))
+            // The default file name lies in the current folder.
+            string current = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(TestFolder.Create());
+            try
             {
-                section.InitConfigSection(true, 2);
-                Thread.Sleep(500);
-                File.WriteAllText(path, File.ReadAllText(path).Replace("<Width>640</Width>", "<Width>1024</Width>"));
-                for (int i = 0; i < 100 && section.Width != 1024; i++)
+                using (var section = new CameraSection())
                 {
-                    Thread.Sleep(100);
+                    Assert.True(section.CreateConfigFileDocument(3, "tests"));
+                    Assert.True(section.InitConfigSection(true, 2));
+                    Thread.Sleep(500);
+                    string valid = File.ReadAllText("UMSystem.config");
+                    File.WriteAllText("UMSystem.config", valid.Replace("<Width>640</Width>", "<Width>1024</Width>"));
+                    for (int i = 0; i < 100 && section.Width != 1024; i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+                    Assert.Equal(1024, section.Width);
                 }
-                Assert.Equal(1024, section.Width);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(current);
             }
         }
     }

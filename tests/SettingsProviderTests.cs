@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using Microsoft.UltraCam.Core.Managed;
 using Xunit;
@@ -32,6 +33,32 @@ namespace ManagedCore.Tests
             var reloaded = new ViewerSettings();
             Assert.Equal("green", reloaded.Color);
             Assert.Equal(9, reloaded.Count);
+        }
+
+        [Fact]
+        public void SettingWithoutValueIsSaved()
+        {
+            var settings = new ViewerSettings();
+            settings.Color = "green";
+            settings.Recent = null;
+            settings.Save();
+            Assert.Equal("green", new ViewerSettings().Color);
+        }
+
+        [Fact]
+        public void UnreadableFileIsKeptAndFailedSaveThrows()
+        {
+            string local = Path.Combine(FolderSettingsProvider.Folder, "local", "user.config");
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.WriteAllText(local, "<configuration><userSettings><Color>red</Color>");
+            Assert.Equal("blue", new ViewerSettings().Color);
+            Assert.Equal("<configuration><userSettings><Color>red</Color>", File.ReadAllText(local));
+
+            FolderSettingsProvider.Folder = TestFolder.Create();
+            Directory.CreateDirectory(Path.Combine(FolderSettingsProvider.Folder, "local", "user.config"));
+            var settings = new ViewerSettings();
+            settings.Color = "green";
+            Assert.Throws<ConfigurationErrorsException>(() => settings.Save());
         }
 
         [Fact]

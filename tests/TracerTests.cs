@@ -46,6 +46,16 @@ namespace ManagedCore.Tests
         }
 
         [Fact]
+        public void InitWithoutAssemblyWritesHeader()
+        {
+            Tracer.InitTracer(m_Folder, "App.log", null, TraceLevel.Info);
+            Tracer.Info("no assembly");
+            string[] lines = ReadLog();
+            Assert.Contains("---------- Start trace for:", lines[1]);
+            Assert.EndsWith("\"no assembly\"", lines.Last());
+        }
+
+        [Fact]
         public void LeavesOutMessagesUnderTheLevel()
         {
             Init(TraceLevel.Warning);

@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Configuration;
 
 namespace ManagedCore.Tests
@@ -20,6 +21,13 @@ namespace ManagedCore.Tests
         {
             get { return (int)this["Count"]; }
             set { this["Count"] = value; }
+        }
+
+        [UserScopedSetting]
+        public StringCollection Recent
+        {
+            get { return (StringCollection)this["Recent"]; }
+            set { this["Recent"] = value; }
         }
     }
 }
