@@ -17,6 +17,7 @@ namespace ManagedCore.Tests
         {
             SystemInfo info = SystemInformationController.ReadSystemInformation();
             Assert.NotNull(info);
+            Assert.Same(info, SystemInformationController.ReadSystemInformation());
             string prettyName = File.ReadAllLines("/etc/os-release").First(l => l.StartsWith("PRETTY_NAME=")).Substring(12).Trim('"');
             Assert.Equal(prettyName, info.OSInformation.OperatingSystemName);
             long memTotalKilobytes = long.Parse(Regex.Match(File.ReadAllText("/proc/meminfo"), @"MemTotal:\s+(\d+)").Groups[1].Value);
@@ -24,6 +25,7 @@ namespace ManagedCore.Tests
             Assert.NotEmpty(info.ComputerInformation.Processors);
             Assert.All(info.ComputerInformation.Processors, p => Assert.NotEmpty(p.Name));
             Assert.NotEmpty(info.ComputerInformation.SystemType);
+            Assert.True(info.ComputerInformation.NumberOfCores > 0);
             Assert.Equal(Dns.GetHostName(), info.ComputerInformation.ComputerName);
             Assert.EndsWith("\\" + Environment.UserName, info.ComputerInformation.UserName);
         }
@@ -51,7 +53,7 @@ namespace ManagedCore.Tests
         [Fact]
         public void SavedInformationReadsBack()
         {
-            SystemInfo info = SystemInformationController.ReadSystemInformation();
+            var info = new SystemInfo(SystemInformationController.ReadSystemInformation());
             info.VideoInformation.Add(new VideoInformation { VideoManufacturer = "maker", VideoModel = "card", VideoMemoryInMB = 256 });
             string path = Path.Combine(TestFolder.Create(), "system.xml");
             Assert.True(Controller().WriteToFile(path, info, new SystemInformationXmlIO()).IsOk());
@@ -68,6 +70,27 @@ namespace ManagedCore.Tests
             Assert.Equal(info.ComputerInformation.Processors.Select(p => p.Name + p.MaxClockSpeed),
                 copy.ComputerInformation.Processors.Select(p => p.Name + p.MaxClockSpeed));
             Assert.Equal(256u, copy.VideoInformation.Single().VideoMemoryInMB);
+
+            // A machine without processor entries reads back as well.
+            info.ComputerInformation.Processors.Clear();
+            Assert.True(Controller().WriteToFile(path, info, new SystemInformationXmlIO()).IsOk());
+            Assert.True(Controller().ReadFromFile(path, ref copy, new SystemInformationXmlIO(), ref creator).IsOk());
+        }
+
+        [Fact]
+        public void CopyKeepsHostDetails()
+        {
+            var info = new SystemInfo();
+            ComputerInformation computer = info.ComputerInformation;
+            computer.Model = "model";
+            computer.Manufacturer = "maker";
+            computer.SystemType = "x86_64";
+            computer.Domain = "domain";
+            computer.Workgroup = "group";
+            computer.IsPartOfDomain = true;
+            ComputerInformation copy = new SystemInfo(info).ComputerInformation;
+            Assert.Equal(new object[] { "model", "maker", "x86_64", "domain", "group", true },
+                new object[] { copy.Model, copy.Manufacturer, copy.SystemType, copy.Domain, copy.Workgroup, copy.IsPartOfDomain });
         }
 
         [Theory]

@@ -138,9 +138,8 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
                 return status;
             }
 
-            // The ProcessorList element is required when reading, but WriteToFile leaves it out
-            // when there are no processors. A file saved from a machine with no processor entries
-            // therefore fails to read back here.
+            // The ProcessorList element is required when reading; WriteToFile writes it, empty
+            // when there are no processors.
             childnode = XmlFileIOControllerHelpers.SelectSingleNode(containingNode, ProcessorList);
             if (childnode == null)
             {
@@ -223,9 +222,9 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
             newNode.InnerText = objectToWrite.IsPseudoNumberOfCores.ToString();
             parentNode.AppendChild(newNode);
 
-            // The processor list is written only when it is non-null and non-empty. See
-            // ReadFromFile for the effect on reading.
-            if (objectToWrite.Processors != null && objectToWrite.Processors.Count > 0)
+            // The processor list is written whenever it is non-null, also when it is empty, because
+            // ReadFromFile requires it.
+            if (objectToWrite.Processors != null)
             {
                 XmlNode processorList = parentNode.OwnerDocument.CreateNode(XmlNodeType.Element, ProcessorList, null);
                 parentNode.AppendChild(processorList);

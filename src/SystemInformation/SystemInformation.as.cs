@@ -19,8 +19,6 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
         public ComputerInformation(ComputerInformation info)
         {
             // This is a shallow copy. The list is new, but the InfoProcessor objects are shared.
-            // Model, Manufacturer, SystemType, Domain, Workgroup and IsPartOfDomain are not
-            // copied.
             this.Processors = new List<InfoProcessor>(info.Processors);
             this.ComputerName = info.ComputerName;
             this.UserName = info.UserName;
@@ -28,7 +26,12 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
             // IsPseudoNumberOfCores is copied together with NumberOfCores, because the Obsolete
             // note says the count is valid only when this flag is checked.
             this.IsPseudoNumberOfCores = info.IsPseudoNumberOfCores;
-            
+            this.Model = info.Model;
+            this.Manufacturer = info.Manufacturer;
+            this.SystemType = info.SystemType;
+            this.Domain = info.Domain;
+            this.Workgroup = info.Workgroup;
+            this.IsPartOfDomain = info.IsPartOfDomain;
         }
 
         System.Collections.Generic.IEnumerable<IInfoProcessor> IComputerInformation.Processors

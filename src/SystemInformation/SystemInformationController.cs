@@ -202,15 +202,15 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
         private static object m_SyncRoot = new object();
         private static SystemInfo m_SystemInformation = null;
         /// <summary>
-        /// m_IsAlreadyRead starts as true and is only ever set to true, so every call re-reads and
-        /// replaces the shared snapshot.
+        /// m_IsAlreadyRead is set once a read succeeds, so later calls return the shared snapshot
+        /// instead of reading it again.
         /// </summary>
-        private static bool m_IsAlreadyRead = true;
+        private static bool m_IsAlreadyRead = false;
         public static SystemInfo ReadSystemInformation()
         {
             lock (m_SyncRoot)
             {
-                if (m_IsAlreadyRead)
+                if (!m_IsAlreadyRead)
                 {
                     try
                     {
@@ -366,9 +366,12 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
                 //XP and earlier platforms returns the real number of cores multiplied by the number of the logical ones
                 if (operatingSystem < OSInformation.OperatingSystemType.WinServer2003)
                 {
-                    // Integer halving rounds down, for example 3 becomes 1. IsPseudoNumberOfCores
-                    // records that the count is estimated.
-                    compInfo.NumberOfCores /= 2;
+                    // Integer halving rounds down, for example 3 becomes 1, and a single processor
+                    // stays 1. IsPseudoNumberOfCores records that the count is estimated.
+                    if (compInfo.NumberOfCores > 1)
+                    {
+                        compInfo.NumberOfCores /= 2;
+                    }
                     compInfo.IsPseudoNumberOfCores = true;
                 }
             }
@@ -448,8 +451,8 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
         double m_CpuUtilizationBuffer = 0.0;
         double m_FreeRamSizeBuffer = 0.0;
         /// <summary>
-        /// Runs on thread-pool threads without taking m_SyncRoot. Overlapping callbacks can race on
-        /// the block counters and sums.
+        /// Runs on thread-pool threads and takes m_SyncRoot only to store the averages. Overlapping
+        /// callbacks can race on the block counters and sums.
         /// </summary>
         private void ReadPerformanceCounters(object state)
         {
@@ -472,8 +475,11 @@ namespace Microsoft.UltraCam.Core.Managed.SystemInformation
                 // CPU samples of 10, 20, 30, 40 and 50 give an average of 30.
                 if (m_AverageCounter >= m_AverageWidth)
                 {
-                    m_SystemInformation.AverageCpuUtilization = m_CpuUtilizationBuffer / m_AverageWidth;
-                    m_SystemInformation.AverageFreeRam = m_FreeRamSizeBuffer / m_AverageWidth;
+                    lock (m_SyncRoot)
+                    {
+                        m_SystemInformation.AverageCpuUtilization = m_CpuUtilizationBuffer / m_AverageWidth;
+                        m_SystemInformation.AverageFreeRam = m_FreeRamSizeBuffer / m_AverageWidth;
+                    }
                     // Resetting the counter and both sums starts a new, non-overlapping block.
                     m_AverageCounter = 0;
                     m_CpuUtilizationBuffer = 0.0;
