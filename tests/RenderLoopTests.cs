@@ -35,6 +35,17 @@ namespace ManagedCore.Tests
         }
 
         [Fact]
+        public void HandlerThatRemovesItselfEndsTheLoop()
+        {
+            Action<double> once = null;
+            once = time => RenderLoop.Render -= once;
+            RenderLoop.UseRenderLoop = true;
+            RenderLoop.Render += once;
+            RenderLoop.StartRendering();
+            Assert.False(RenderLoop.IsStarted);
+        }
+
+        [Fact]
         public void StartWithoutRenderLoopThrows()
         {
             RenderLoop.UseRenderLoop = false;

@@ -29,6 +29,12 @@ namespace Microsoft.UltraCam.Core.Managed.BinaryIO
 			try
 			{
 				ReadMode = readMode;
+				// A reader that was opened before lets go of its file and its current block.
+				if (BaseReader != null)
+				{
+					BaseReader.Close();
+				}
+				CurrentBlock = null;
 				if (readMode == ReadMode.File)
 				{
 					BaseReader = new BinaryReader(new FileStream(filePath, FileMode.Open, FileAccess.Read));
@@ -67,6 +73,8 @@ namespace Microsoft.UltraCam.Core.Managed.BinaryIO
 			try
 			{
 				ReadMode = ReadMode.Memory;
+				// The current block of a stream that was opened before does not apply.
+				CurrentBlock = null;
 				BaseReader = new BinaryReader(stream);
 
 				// Read the header of that file at once.
@@ -104,8 +112,9 @@ namespace Microsoft.UltraCam.Core.Managed.BinaryIO
 					throw new InvalidOperationException("Invalid stored data size.");
 				}
 
-				// Browse to the end of the data.
+				// Browse to the end of the data, from the first block on.
 				// Note: Could be done faster, since we know now that all blocks in-between have been stored correctly.
+				CurrentBlock = null;
 				bool? fileEndReached = IsFileEndReached();
 				// Walks the block headers only. A size that overruns the stream makes the position
 				// skip past the pattern offset, and the loop never sees null.
@@ -119,9 +128,9 @@ namespace Microsoft.UltraCam.Core.Managed.BinaryIO
 				{
 					return CheckValidatePattern();
 				}
-				// True here means the end of the stream was reached exactly with no pattern
-				// position hit first.
-				return true;
+				// The end of the stream was reached with no pattern position hit first, so the last
+				// block overlaps the pattern.
+				return false;
 			}
 			catch (Exception ex)
 			{

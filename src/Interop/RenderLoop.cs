@@ -84,10 +84,9 @@ namespace Microsoft.UltraCam.Core.Managed.Interop
                             // Ticks are counts of 100 ns since year 1, so dividing by 10,000,000
                             // gives seconds. For example, 15,000,000 ticks is 1.5 seconds.
                             double timeInSecond = (double)(currentTime.Ticks / 10000000.0);
-                            // Handlers run on the loop thread. A handler that adds or removes a
-                            // Render handler changes the list while ForEach is running, which
-                            // throws.
-                            m_RenderEvents.ForEach(x => x(timeInSecond));
+                            // Handlers run on the loop thread, over a copy of the list, so a
+                            // handler may add or remove Render handlers.
+                            new List<Action<double>>(m_RenderEvents).ForEach(x => x(timeInSecond));
                         }
                         else
                         {

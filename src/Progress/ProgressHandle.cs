@@ -207,9 +207,10 @@ namespace Microsoft.UltraCam.Core.Managed.Progress
         {
             // Events are raised while m_SyncRoot is held. A handler that waits on another thread
             // calling into this handle will deadlock.
-            if (OnProgressListChanged != null)
+            EventHandler<ProgressListEventArgs> handler = OnProgressListChanged;
+            if (handler != null)
             {
-                OnProgressListChanged(this, new ProgressListEventArgs(GetProgressCollection()));
+                handler(this, new ProgressListEventArgs(GetProgressCollection()));
             }
         }
 
@@ -218,10 +219,11 @@ namespace Microsoft.UltraCam.Core.Managed.Progress
         /// </summary>
         private void NotifyProgressChangedEvent(int index)
         {            
-            if (OnProgressChanged != null)
+            EventHandler<ProgressEventArgs> handler = OnProgressChanged;
+            if (handler != null)
             {                
                 // The copy keeps a handler from changing handle state through the event args.
-                OnProgressChanged(this, new ProgressEventArgs(ProgressCreator.CopyProgress(m_Progresses[index]), index));
+                handler(this, new ProgressEventArgs(ProgressCreator.CopyProgress(m_Progresses[index]), index));
             }
         }
 
